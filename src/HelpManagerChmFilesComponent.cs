@@ -11,7 +11,7 @@ using Lanrovel.Model.Device;
 using Lanrovel.Services.Device;
 using System.Windows.Forms;
 using System.Globalization;
-using Microsoft.Practices.Unity;
+using Unity;
 using Lanrovel.Implementations.HelpManager.Core.FileReading;
 
 namespace Lanrovel.Implementations.HelpManager
@@ -948,8 +948,8 @@ namespace Lanrovel.Implementations.HelpManager
                 {
                     return true;
                 }
-                var helpFileName = PdfFileReader.Instance.GetPDFFileByDeviceLib(encodedTypeDeviceLib);
-                HelpManagerPDFFilesInstance.ShowPDFHelp(helpFileName);
+                var pdfHelpFileName = PdfFileReader.Instance.GetPDFFileByDeviceLib(encodedTypeDeviceLib);
+                HelpManagerPDFFilesInstance.ShowPDFHelp(pdfHelpFileName);
                 return true;
             }
             if (IsMainHelpMissing() && !Lanrovel.Engineering.OEMManagement.OEMSettings.HelpAsPDF)

@@ -8,7 +8,7 @@ using Lanrovel.Implementations.HelpManager.Datastore;
 using Lanrovel.Services.Device;
 using Lanrovel.Services.Parameter;
 using Lanrovel.Implementations.HelpManager.Tools;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Lanrovel.Implementations.HelpManager
 {

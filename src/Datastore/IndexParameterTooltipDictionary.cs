@@ -14,8 +14,8 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
 {
 	 /// <summary>
 	 /// This is the tooltip store for index parameters. It works like
-	 /// CodeParameterTooltipDictionary, with two differences: keys use five index digits and three
-	 /// subindex digits, and a numeric TId takes precedence over index and subindex.
+	 /// CodeParameterTooltipDictionary, with the same keys (at least three index digits and three
+	 /// subindex digits), and a numeric TId takes precedence over index and subindex.
 	 /// </summary>
 	 [SuppressMessage("Maintainability", "CA1506:AvoidExcessiveClassCoupling",
         Justification = "Will be solved in 3.5.")]
@@ -183,7 +183,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
             try
             {
                 // now build the string with 0 padding.			
-                var paramSring = string.Format(CultureInfo.InvariantCulture, "{0:D5}{1:D3}", index, subIndex);
+                var paramSring = string.Format(CultureInfo.InvariantCulture, "{0:D3}{1:D3}", index, subIndex);
 
                 return paramSring;
             }
@@ -359,7 +359,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
                     if (Int32.TryParse(indexParameter.TId, out tId))
                     {
                         // For a TId, only subindex 0 is tried. For example, TId "42" looks up
-                        // "00042000".
+                        // "042000".
                         var hintString = CreateParameterKeyString(tId, 0);
                         if (helptextDictionary.TryGetValue(hintString, out helpText))
                         {
@@ -379,7 +379,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
                         // minus the module offset with its subindex, then the same index with
                         // subindex 0, then the raw index with its subindex, then the raw index
                         // with subindex 0. Example: index 8200, offset 8192 and subindex 1 try
-                        // "00008001", "00008000", "08200001", "08200000".
+                        // "008001", "008000", "8200001", "8200000".
                         var hintKeysWithoutModuleOffsetWithSubIndex = CreateParameterKeyString(indexParameter.Index - moduleOffset, indexParameter.SubIndex);
                         if (helptextDictionary.TryGetValue(hintKeysWithoutModuleOffsetWithSubIndex, out helpText))
                         {

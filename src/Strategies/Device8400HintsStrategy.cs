@@ -17,8 +17,9 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
     {
         public string GetProductLine(string encodedType)
         {
-            // Null encodedType throws here; the test is a case-insensitive "E84" prefix.
-            if (encodedType.StartsWith("E84", StringComparison.OrdinalIgnoreCase))
+            // Null encodedType throws here; the test is a case-insensitive "E84" or "8400" prefix, so
+            // the product line name itself (as TDInfoReader passes it) is answered too.
+            if (encodedType.StartsWith("E84", StringComparison.OrdinalIgnoreCase) || encodedType.StartsWith("8400", StringComparison.OrdinalIgnoreCase))
             {
                 return "8400";
             }

@@ -17,8 +17,9 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
     {
         public string GetProductLine(string encodedType)
         {
-            // Null encodedType throws; the test is a case-insensitive "E94" prefix.
-            if (encodedType.StartsWith("E94", StringComparison.OrdinalIgnoreCase))
+            // Null encodedType throws; the test is a case-insensitive "E94" or "9400" prefix, so the
+            // product line name itself (as TDInfoReader passes it) is answered too.
+            if (encodedType.StartsWith("E94", StringComparison.OrdinalIgnoreCase) || encodedType.StartsWith("9400", StringComparison.OrdinalIgnoreCase))
             {
                 return "9400";
             }

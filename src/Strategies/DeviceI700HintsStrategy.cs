@@ -16,8 +16,9 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
     {
         public string GetProductLine(string encodedType)
         {
-            // Null encodedType throws; the prefix matches the one used by the i700 help strategy.
-            if (encodedType.StartsWith("6907000", StringComparison.OrdinalIgnoreCase))
+            // Null encodedType throws; the prefix matches the one used by the i700 help strategy, and
+            // the product line name itself (as TDInfoReader passes it) is answered too.
+            if (encodedType.StartsWith("6907000", StringComparison.OrdinalIgnoreCase) || encodedType.StartsWith("i700", StringComparison.OrdinalIgnoreCase))
             {
                 return "i700";
             }
