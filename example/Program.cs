@@ -20,7 +20,7 @@ namespace HelpManagerExample
     /// Does the host tool's part: fills the services with the stand-ins, builds one device, creates
     /// both help components and runs one command.
     /// </summary>
-    internal static class Program
+    public static class Program
     {
         /// <summary>
         /// The usage text.
@@ -123,17 +123,7 @@ commands:
                 }
             }
 
-            var container = new UnityContainer();
-            container.RegisterInstance<IConfiguration>(new DictionaryConfiguration(settings));
-            container.RegisterInstance<IDescriptionManager>(model);
-            container.RegisterInstance<IDeviceModuleManager>(model);
-            container.RegisterInstance<ILxdDescriptionManager>(model);
-            container.RegisterInstance<IParameterManager>(model);
-            var packages = new FolderPackageRepository(Path.Combine(args[0], "packages"));
-            container.RegisterInstance<IModuleRepositoryAccess>(packages);
-            container.RegisterInstance<IModuleRepository>(packages);
-            SystemManager.Initialize(container);
-
+            var container = RegisterHostServices(settings, model);
             var hints = container.Resolve<HelpManagerParameterHintsComponent>();
             hints.StartUp();
             var help = container.Resolve<HelpManagerChmFilesComponent>();
@@ -198,6 +188,25 @@ commands:
                 default:
                     throw new ArgumentException("Unknown command " + command);
             }
+        }
+
+        /// <summary>
+        /// Fills the host's services (configuration, device model, the package repository over
+        /// ApplicationDirectory\packages) into a new container and hands it to SystemManager.
+        /// </summary>
+        public static IUnityContainer RegisterHostServices(Dictionary<string, string> settings, DeviceModel model)
+        {
+            var container = new UnityContainer();
+            container.RegisterInstance<IConfiguration>(new DictionaryConfiguration(settings));
+            container.RegisterInstance<IDescriptionManager>(model);
+            container.RegisterInstance<IDeviceModuleManager>(model);
+            container.RegisterInstance<ILxdDescriptionManager>(model);
+            container.RegisterInstance<IParameterManager>(model);
+            var packages = new FolderPackageRepository(Path.Combine(settings["ApplicationDirectory"], "packages"));
+            container.RegisterInstance<IModuleRepositoryAccess>(packages);
+            container.RegisterInstance<IModuleRepository>(packages);
+            SystemManager.Initialize(container);
+            return container;
         }
 
         /// <summary>

@@ -7,10 +7,7 @@ using System.Text.RegularExpressions;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.OEMManagement;
 using Lanrovel.Implementations.HelpManager;
-using Lanrovel.Services.Configuration;
-using Lanrovel.Services.Device;
-using Lanrovel.Services.Packages;
-using Lanrovel.Services.Parameter;
+using HelpManagerExample;
 using Lanrovel.Stubs;
 using Unity;
 using Xunit;
@@ -35,7 +32,7 @@ namespace HelpManager.Tests
         };
 
         public static readonly DeviceModel Model = new DeviceModel();
-        public static readonly IUnityContainer Container = new UnityContainer();
+        public static readonly IUnityContainer Container;
 
         public static readonly Device Device9400 = new Device("E94AMHE0074");
         public static readonly DeviceModule Module9400;
@@ -70,15 +67,7 @@ namespace HelpManager.Tests
             Model.SetValueText(Device9400, 203, 3, "E94AYCEC");
             Model.AddError(DeviceI500, 0x1234, "5001");
 
-            Container.RegisterInstance<IConfiguration>(new DictionaryConfiguration(Settings));
-            Container.RegisterInstance<IDescriptionManager>(Model);
-            Container.RegisterInstance<IDeviceModuleManager>(Model);
-            Container.RegisterInstance<ILxdDescriptionManager>(Model);
-            Container.RegisterInstance<IParameterManager>(Model);
-            var packages = new FolderPackageRepository(Path.Combine(AppDirectory, "packages"));
-            Container.RegisterInstance<IModuleRepositoryAccess>(packages);
-            Container.RegisterInstance<IModuleRepository>(packages);
-            SystemManager.Initialize(Container);
+            Container = Program.RegisterHostServices(Settings, Model);
 
             German();
             Hints = Container.Resolve<HelpManagerParameterHintsComponent>();
