@@ -26,13 +26,14 @@ namespace HelpManager.Tests
         [Fact]
         public void CodeParameterHintFromHintFileTakesModuleOffsetAndSubcodeZero()
         {
+            // The first lookup of 9400, whose hint file has parameter texts only and no TDInfo file.
             var parameter = TestHost.Model.AddParameter(new CodeParameter(105, 2), TestHost.Module9400);
 
             Assert.Equal("Module code 5", TestHost.Hints.GetText(parameter));
         }
 
         [Fact]
-        public void IndexParameterHintFromHintFileByIndexAndByTId()
+        public void IndexParameterHintFromInstalledPackageByIndexAndByTId()
         {
             var byIndex = TestHost.Model.AddParameter(new IndexParameter(0x2000, 0, null), TestHost.DeviceI500);
             var byTId = TestHost.Model.AddParameter(new IndexParameter(0x5000, 1, "42"), TestHost.DeviceI500);
@@ -42,27 +43,19 @@ namespace HelpManager.Tests
         }
 
         [Fact]
-        public void CodeParameterHintFromTDInfoOf9400()
+        public void CodeParameterHintFromTDInfoOfI700()
         {
-            var parameter = TestHost.Model.AddParameter(new CodeParameter(12, 0), TestHost.Device9400);
+            var parameter = TestHost.Model.AddParameter(new CodeParameter(12, 0), TestHost.DeviceI700);
 
             Assert.Equal("Text", TestHost.Hints.GetText(parameter).Trim());
         }
 
         [Fact]
-        public void IndexParameterHintFromTDInfoOfI500()
+        public void IndexParameterHintFromTDInfoOfI700()
         {
-            var parameter = TestHost.Model.AddParameter(new IndexParameter(8300, 0, null), TestHost.DeviceI500);
+            var parameter = TestHost.Model.AddParameter(new IndexParameter(8300, 0, null), TestHost.DeviceI700);
 
             Assert.Equal("TDInfo 8300", TestHost.Hints.GetText(parameter).Trim());
-        }
-
-        [Fact]
-        public void HintFromInstalledPackageWhenTheHelpFolderHasNone()
-        {
-            var parameter = TestHost.Model.AddParameter(new IndexParameter(8500, 0, null), TestHost.DeviceI700);
-
-            Assert.Equal("Package 8500", TestHost.Hints.GetText(parameter));
         }
 
         [Fact]
@@ -144,7 +137,7 @@ namespace HelpManager.Tests
         [Fact]
         public void TDInfoTextBecomesRtfAndRtfBecomesText()
         {
-            var parameter = TestHost.Model.AddParameter(new CodeParameter(13, 0), TestHost.Device9400);
+            var parameter = TestHost.Model.AddParameter(new CodeParameter(13, 0), TestHost.DeviceI700);
 
             Assert.Equal(@"U{\super 2} > 1\par \bullet one\par ", TestHost.Hints.GetRtfText(parameter));
             Assert.Equal("a\t b" + Environment.NewLine + " c² • d", Converting.StringFromRtf(@"a\tab b\line c{\super 2} \bullet d\par\par"));

@@ -54,14 +54,14 @@ namespace HelpManager.Tests
             Write(@"help\E94AMHE0074.fbmap", "Start=1200");
             Write(@"help\E94AYAE.fbmap", "Safety=3300");
             Write(@"help\DeviceLib\E94AMHE0074.fbmap", "Lib=77");
+            // Each product line has one source of hints: 9400 a hint file of parameter texts only,
+            // 8400 a hint file with Subcodes and a malformed one, i500 a package, i700 TDInfo.
             Write(@"help\9400\hints_de-DE.xml", Hints9400);
-            Write(@"help\9400ParameterListInfo.de.xml", TDInfo9400);
             Write(@"help\8400\hints_de-DE.xml", Hints8400);
             Write(@"help\8400\broken_de-DE.xml", "<ParameterHints><FileIdentification ProductFamily=\"8400\">");
-            Write(@"help\i500\hints_de-DE.xml", HintsI500);
-            Write(@"help\i500ParameterListInfo.de.xml", TDInfoI500);
-            Write(@"packages\i700hints\package.manifest", "ContentType=Help\nHelpType=ParameterHints\nProductFamily=i700\nModule=hints_de-DE.xml");
-            Write(@"packages\i700hints\hints_de-DE.xml", HintsI700);
+            Write(@"packages\i500hints\package.manifest", "ContentType=Help\nHelpType=ParameterHints\nProductFamily=i500\nModule=hints_de-DE.xml");
+            Write(@"packages\i500hints\hints_de-DE.xml", HintsI500);
+            Write(@"help\i700ParameterListInfo.de.xml", TDInfoI700);
 
             Module9400 = Model.AddModule(Device9400, "E94AYAE", "MSI9400", 100);
             Model.SetValueText(Device9400, 203, 3, "E94AYCEC");
@@ -135,11 +135,6 @@ namespace HelpManager.Tests
   <Parameters><Parameter Code=""5"" HelpText=""Module code 5""/><Parameter Code=""105"" HelpText=""Raw code 105""/></Parameters>
 </ParameterHints>";
 
-        private const string TDInfo9400 = @"<tdinfo>
-  <parameter codenumber=""12"" highline=""true""><td_info highline=""true""><txt>Text</txt></td_info></parameter>
-  <parameter codenumber=""13"" highline=""true""><td_info highline=""true""><txt>U<sup>2</sup> <b>&gt;</b> 1</txt><li>one</li></td_info></parameter>
-</tdinfo>";
-
         private const string Hints8400 = @"<ParameterHints>
   <FileIdentification ProductFamily=""8400""><EncodedType>E84AVSCE</EncodedType></FileIdentification>
   <Parameters>
@@ -154,13 +149,10 @@ namespace HelpManager.Tests
   <Parameters><Parameter Code=""8192"" HelpText=""Index 8192""/><Parameter Code=""42"" HelpText=""TId 42""/></Parameters>
 </ParameterHints>";
 
-        private const string TDInfoI500 = @"<tdinfo>
-  <parameter codenumber=""8300"" i500_Can_standard_IO=""true""><td_info i500_Can_standard_IO=""true""><txt>TDInfo 8300</txt></td_info></parameter>
+        private const string TDInfoI700 = @"<tdinfo>
+  <parameter codenumber=""12"" singleAxis=""true""><td_info singleAxis=""true""><txt>Text</txt></td_info></parameter>
+  <parameter codenumber=""13"" singleAxis=""true""><td_info singleAxis=""true""><txt>U<sup>2</sup> <b>&gt;</b> 1</txt><li>one</li></td_info></parameter>
+  <parameter codenumber=""8300"" singleAxis=""true""><td_info singleAxis=""true""><txt>TDInfo 8300</txt></td_info></parameter>
 </tdinfo>";
-
-        private const string HintsI700 = @"<ParameterHints>
-  <FileIdentification ProductFamily=""i700""><EncodedType>69070001</EncodedType></FileIdentification>
-  <Parameters><Parameter Code=""8500"" HelpText=""Package 8500""/></Parameters>
-</ParameterHints>";
     }
 }

@@ -72,9 +72,8 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
 
             this.tracing.Info("Reading Parameter hints for Product line: " + productline);
 
-            // The package data is read only when this returns false. It returns true only if some
-            // file stored at least one Subcode entry. A file with parameter-level texts alone
-            // still fills the dictionary but lets the packages be read as well.
+            // The package data is read only when this returns false. It returns true once some
+            // file stored a parameter-level or Subcode text.
             if (LoadHintsFromAppFolder(productline, dictionary))
             {
                 return true;
@@ -265,7 +264,7 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
                 return false;
             }
 
-            // Stays false unless a Subcode child is processed.
+            // Stays false unless a Parameter or Subcode text is processed.
             bool result = false;
 
             try
@@ -297,6 +296,7 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
                         // The parameter-level text uses subcode "0", so a Subcode with Code "0"
                         // appends to the same entry.
                         InsertIntoDictionary(dictionary, productline, encodedTypes, strCode, "0", helpText);
+                        result = true;
 
                         if (parameter.HasChildNodes)
                         {
