@@ -94,8 +94,7 @@ namespace Lanrovel.Implementations.HelpManager.Core
         /// <returns>true when the help file exists.</returns>
         public bool ShowTopicIdHelp(int topicId, HelpTargetContext helpTargetContext)
         {
-            var helpFileName = helpTargetContext == HelpTargetContext.Help ? MainHelpFileName
-                : helpTargetContext == HelpTargetContext.Page ? ProductHelpFileName : string.Empty;
+            var helpFileName = ChmFileReader.Instance.GetHelpFileNameBySoftwareProduct(HelpFolder.GetSoftwareProduct(helpTargetContext));
             if (string.IsNullOrEmpty(helpFileName))
             {
                 return false;

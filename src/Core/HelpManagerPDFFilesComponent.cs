@@ -67,9 +67,7 @@ namespace Lanrovel.Implementations.HelpManager.Core
         /// <returns>true when the PDF file was found and handed to the viewer.</returns>
         public bool ShowHelpByHelpTargetContext(HelpTargetContext helpTargetContext)
         {
-            var softwareProduct = helpTargetContext == HelpTargetContext.Help ? HelpFolder.MainHelp
-                : helpTargetContext == HelpTargetContext.Page ? HelpFolder.SoftwareProduct : string.Empty;
-            var fileName = PdfFileReader.Instance.GetPDFFileBySoftwareProduct(softwareProduct);
+            var fileName = PdfFileReader.Instance.GetPDFFileBySoftwareProduct(HelpFolder.GetSoftwareProduct(helpTargetContext));
             if (string.IsNullOrEmpty(fileName))
             {
                 return false;

@@ -1,6 +1,7 @@
 using System.IO;
 using Lanrovel.Engineering;
 using Lanrovel.Services.Configuration;
+using Lanrovel.Services.HelpManager;
 
 namespace Lanrovel.Implementations.HelpManager.Core.FileReading
 {
@@ -21,6 +22,16 @@ namespace Lanrovel.Implementations.HelpManager.Core.FileReading
         public static string SoftwareProduct
         {
             get { return SystemManager.GetService<IConfiguration>().GetValue("SoftwareProduct", string.Empty); }
+        }
+
+        /// <summary>
+        /// Gets the software product of a help target: the main help for Help, the product help
+        /// for Page, else string.Empty.
+        /// </summary>
+        public static string GetSoftwareProduct(HelpTargetContext helpTargetContext)
+        {
+            return helpTargetContext == HelpTargetContext.Help ? MainHelp
+                : helpTargetContext == HelpTargetContext.Page ? SoftwareProduct : string.Empty;
         }
 
         /// <summary>
