@@ -759,12 +759,15 @@ namespace Lanrovel.Implementations.HelpManager
                 if(!string.IsNullOrEmpty(deviceModuleType))
                 {
                     // The module file is opened after the device file so the module's error page
-                    // ends in front; its name is not checked for empty before use.
+                    // ends in front; a module without a help file leaves the device help.
                     helpFileName = ChmFileReader.Instance.GetHelpFileByEncodedType(deviceModuleType);
-                    Help.ShowHelp(this.HelpControl, helpFileName, HelpNavigator.Topic);
-                    if (hidType != null)
+                    if (!string.IsNullOrEmpty(helpFileName))
                     {
-                        Help.ShowHelp(this.HelpControl, helpFileName, HelpNavigator.TopicId, hidType.Value.ToString(CultureInfo.InvariantCulture));
+                        Help.ShowHelp(this.HelpControl, helpFileName, HelpNavigator.Topic);
+                        if (hidType != null)
+                        {
+                            Help.ShowHelp(this.HelpControl, helpFileName, HelpNavigator.TopicId, hidType.Value.ToString(CultureInfo.InvariantCulture));
+                        }
                     }
                 }
                 return true;

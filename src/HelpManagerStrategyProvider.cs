@@ -95,9 +95,9 @@ namespace Lanrovel.Implementations.HelpManager
             // default: DeviceDefaultHintsStrategy()
             _deviceHintsStrategy = new DeviceDefaultHintsStrategy();
 
-            // No product line matched: the default strategy is stored but null is returned, so
-            // callers get no hint strategy for unknown devices.
-            return null;
+            // No product line matched: the default strategy is stored and returned, so a repeated
+            // call with the same type gets the same answer.
+            return _deviceHintsStrategy;
         }
 
 

@@ -109,6 +109,10 @@ namespace HelpManager.Tests
             chm = TestHost.Chm(true);
             Assert.Equal(new[] { "E94AYAE_de-DE.pdf" }, TestHost.OpenedPdfs(() => chm.ShowErrorHelp(TestHost.Device9400, 0x012C0001)));
             Assert.Equal(new[] { "E94AMHE0074_de-DE.pdf" }, TestHost.OpenedPdfs(() => chm.ShowErrorHelp(TestHost.Device9400, 0x00050001)));
+            // Cause 1 in bits 26 to 28 takes the module type from C203.4, not C203.3.
+            Assert.Equal(new[] { "E94AYAE_de-DE.pdf" }, TestHost.OpenedPdfs(() => chm.ShowErrorHelp(TestHost.Device9400, 0x04C80001)));
+            // A code above int.MaxValue still opens the device help.
+            Assert.Equal(new[] { "E84AVSCE_de-DE.pdf" }, TestHost.OpenedPdfs(() => chm.ShowErrorHelp(TestHost.Device8400, 0xFFFFFFFF)));
         }
 
         [Fact]

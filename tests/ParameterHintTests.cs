@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using Lanrovel.Engineering;
 using Lanrovel.Engineering.OEMManagement;
+using Lanrovel.Implementations.HelpManager;
 using Lanrovel.Implementations.HelpManager.Strategies;
 using Lanrovel.Implementations.HelpManager.Tools;
 using Lanrovel.Model.Parameter;
@@ -132,6 +133,18 @@ namespace HelpManager.Tests
             };
 
             Assert.Equal(deviceType, strategies[productLine].GetTDInfoDeviceType(encodedType));
+        }
+
+        [Fact]
+        public void UnknownTypeGetsTheDefaultHintStrategyKeyedByItsLastValidType()
+        {
+            var strategy = HelpManagerStrategyProvider.DeviceHintsStrategy("X12345");
+
+            Assert.IsType<DeviceDefaultHintsStrategy>(strategy);
+            Assert.Same(strategy, HelpManagerStrategyProvider.DeviceHintsStrategy("X12345"));
+            Assert.Equal("X12345", strategy.GetTDInfoDeviceType("X12345"));
+            Assert.Equal(string.Empty, strategy.GetTDInfoDeviceType(null));
+            Assert.Equal(new[] { "X12345" }, strategy.TDInfoDeviceTypeDictionary.Keys);
         }
 
         [Fact]

@@ -65,6 +65,7 @@ namespace HelpManager.Tests
 
             Module9400 = Model.AddModule(Device9400, "E94AYAE", "MSI9400", 100);
             Model.SetValueText(Device9400, 203, 3, "E94AYCEC");
+            Model.SetValueText(Device9400, 203, 4, "E94AYAE");
             Model.AddError(DeviceI500, 0x1234, "5001");
 
             Container = Program.RegisterHostServices(Settings, Model);

@@ -227,9 +227,8 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
                     {
                         // get file for the culture
                         var file = packageService.GetModuleFileSystemInfo(moduleManifest, package.Name) as FileInfo;
-                        // A module that is not a FileInfo gives null here. The resulting exception
-                        // ends the scan of all remaining manifests.
-                        if (file.Name.EndsWith(fileEnding, StringComparison.OrdinalIgnoreCase))
+                        // A module that is not a FileInfo gives null here and is skipped.
+                        if (file != null && file.Name.EndsWith(fileEnding, StringComparison.OrdinalIgnoreCase))
                         {
                             if (GetDataFromFile(productline, dictionary, file))
                             {

@@ -117,9 +117,9 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
 
         public int? GetTopicIdFromErrorCode(IDevice device, uint errorCode)
         {
-            // Values above int.MaxValue make Convert.ToInt32 throw an OverflowException rather
-            // than return null. For example, 4294967295 throws.
-            return System.Convert.ToInt32(errorCode);
+            // The raw code is the topic id; codes above int.MaxValue wrap to negative values in
+            // the unchecked cast, as in the default strategy.
+            return (int)errorCode;
         }
 
         private void FindEncodedTypes(IDevice device, IParameter parameter)

@@ -94,9 +94,9 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
                 {
                     case 0:
                     case 200:
-                        // Bits 26 to 28 were cleared by the 26-bit mask above, so causeNo is
-                        // always 0 here and only the first branch can run.
-                        var causeNo = (internalErrorNumber >> 26) & 0x7;
+                        // Bits 26 to 28 of the error code give the cause: 0 reads the module type
+                        // from subcode 3, 1 from subcode 4.
+                        var causeNo = (errorCode >> 26) & 0x7;
                         var parameterManager = SystemManager.GetService<IParameterManager>();
                         var moduleParameter = (IParameter) null;
 

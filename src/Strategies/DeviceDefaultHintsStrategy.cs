@@ -36,11 +36,10 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
         {
             if (string.IsNullOrEmpty(encodedType) || encodedType.Length < 3)
             {
-                // Only short or empty types are remembered here; longer ones are returned
-                // unchanged and leave the helper as it was.
-                this._dictionaryCodeHelper = encodedType;
+                // Short or empty types are not remembered and leave the helper as it was.
                 return string.Empty;
             }
+            this._dictionaryCodeHelper = encodedType;
             return encodedType;
         }
 

@@ -38,7 +38,7 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
             if (string.IsNullOrEmpty(encodedType) || encodedType.Length < 6) return string.Empty;
             // Types of 6 to 8 characters are still reported as i500 but without a model.
             if (encodedType.Length < 9) return "unknown i500";
-            // Characters 4 to 8 form the model code. Example: "IOFW550AC1..." gives "50AC1", so
+            // Characters 4 to 8 form the model code. Example: "IOFW50AC1..." gives "50AC1", so
             // i500 compact Can; unlisted codes give "unknown i500".
             var modelCode = encodedType.ToUpperInvariant().Substring(4, 5);
             switch (modelCode)

@@ -57,8 +57,8 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
         /// <returns>Returns the encoded type as a string, or string.Empty if the type could not be determined</returns>
         public string GetEncodedTypeForDevice(IDevice device, IParameter parameter)
         {
-            // The cache is keyed on parameter reference only, not on device; calling with the same
-            // parameter for another device returns the old device's encoded type.
+            // The cache is keyed on parameter reference only, not on device; a parameter belongs
+            // to one device.
             if (actualParameter == null || actualParameter != parameter)
             {
                 // Only the device type is looked up; the parameter is used solely as the cache
@@ -81,9 +81,10 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
         /// <returns>Returns the encoded type as a string, or string.Empty if the type could not be determined</returns>
         public string GetEncodedTypeForDevice(IDevice device, uint errorCode)
         {
-            // Always refreshes the cache field, even when a parameter-keyed value is stored, so a
-            // later parameter call with the cached parameter returns whatever this call stored.
+            // Refreshes the cache field and forgets the cached parameter, so a later parameter call
+            // looks its device up again.
             FindEncodedTypes(device);
+            actualParameter = null;
             return deviceEncodedType;
         }
 

@@ -25,9 +25,8 @@ namespace Lanrovel.Implementations.HelpManager.Tools
 
                     rtfText = Regex.Replace(rtfText, @"\\tab", "\t", RegexOptions.Multiline);
 
-                    // This also matches the start of longer words such as pard, leaving their
-                    // remaining letters in the text.
-                    rtfText = Regex.Replace(rtfText, @"\\par", Environment.NewLine, RegexOptions.Multiline);
+                    // Only the whole control word: longer words such as pard pass through.
+                    rtfText = Regex.Replace(rtfText, @"\\par\b", Environment.NewLine, RegexOptions.Multiline);
 
                     // Runs after the par replacement, so a par inside a superscript group is
                     // already turned into a newline by then.
