@@ -153,7 +153,7 @@ namespace Lanrovel.Implementations.HelpManager
                 // Without PDF help, nothing can be shown unless the main compiled help file for
                 // the software product is present, so its absence answers false for every
                 // precision before the parameter is even looked at.
-                var result = ChmFileReader.Instance.GetHelpFileNameBySoftwareProduct("Help");
+                var result = ChmFileReader.Instance.GetHelpFileNameBySoftwareProduct(HelpFolder.MainHelp);
                 if (string.IsNullOrEmpty(result))
                 {
                     return false;
@@ -216,7 +216,7 @@ namespace Lanrovel.Implementations.HelpManager
 
                 // For a module parameter under Product precision, only the module's own file
                 // counts; a present device file does not turn this into true.
-                if (helpFileSearchPrecision == HelpFileSearchPrecision.Product && isModuleParameter == true)
+                if (helpFileSearchPrecision == HelpFileSearchPrecision.Product && isModuleParameter)
                 {
                     string deviceModuleTypeModule = HelpManagerStrategyProvider.DeviceChmStrategy(deviceType).GetEncodedTypeForDeviceModule(device, parameter);
                     string deviceModuleFileName = PdfFileReader.Instance.GetPDFFileByEncodedType(deviceModuleTypeModule);
@@ -244,7 +244,7 @@ namespace Lanrovel.Implementations.HelpManager
                     }
                 }
 
-                if (helpFileSearchPrecision == HelpFileSearchPrecision.Product && isModuleParameter == true)
+                if (helpFileSearchPrecision == HelpFileSearchPrecision.Product && isModuleParameter)
                 {
                     string deviceModuleTypeModule = HelpManagerStrategyProvider.DeviceChmStrategy(deviceType).GetEncodedTypeForDeviceModule(device, parameter);
                     string deviceModuleFileName = ChmFileReader.Instance.GetHelpFileByEncodedType(deviceModuleTypeModule);
@@ -281,7 +281,7 @@ namespace Lanrovel.Implementations.HelpManager
             }
             else
             {
-                var result = ChmFileReader.Instance.GetHelpFileNameBySoftwareProduct("Help");
+                var result = ChmFileReader.Instance.GetHelpFileNameBySoftwareProduct(HelpFolder.MainHelp);
                 if (string.IsNullOrEmpty(result))
                 {
                     return false;
@@ -348,7 +348,7 @@ namespace Lanrovel.Implementations.HelpManager
             }
             else
             {
-                var result = ChmFileReader.Instance.GetHelpFileNameBySoftwareProduct("Help");
+                var result = ChmFileReader.Instance.GetHelpFileNameBySoftwareProduct(HelpFolder.MainHelp);
                 if (string.IsNullOrEmpty(result))
                 {
                     return false;
@@ -945,7 +945,7 @@ namespace Lanrovel.Implementations.HelpManager
         {
             // In PDF mode an empty library type is taken as handled and returns true without
             // opening anything.
-            if (Lanrovel.Engineering.OEMManagement.OEMSettings.HelpAsPDF && Lanrovel.Engineering.OEMManagement.OEMSettings.HelpAsPDF)
+            if (Lanrovel.Engineering.OEMManagement.OEMSettings.HelpAsPDF)
             {
                 if (string.IsNullOrEmpty(encodedTypeDeviceLib))
                 {

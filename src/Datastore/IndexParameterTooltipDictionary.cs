@@ -183,9 +183,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
             try
             {
                 // now build the string with 0 padding.			
-                var paramSring = string.Format(CultureInfo.InvariantCulture, "{0:D3}{1:D3}", index, subIndex);
-
-                return paramSring;
+                return string.Format(CultureInfo.InvariantCulture, "{0:D3}{1:D3}", index, subIndex);
             }
             catch
             {

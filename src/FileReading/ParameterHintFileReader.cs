@@ -220,13 +220,12 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
 
                     // found a matching manifest
 
-                    var moduleManifest = manifest;
                     var packageService = SystemManager.GetService<IModuleRepository>();
 
                     foreach (var package in manifest.Modules)
                     {
                         // get file for the culture
-                        var file = packageService.GetModuleFileSystemInfo(moduleManifest, package.Name) as FileInfo;
+                        var file = packageService.GetModuleFileSystemInfo(manifest, package.Name) as FileInfo;
                         // A module that is not a FileInfo gives null here and is skipped.
                         if (file != null && file.Name.EndsWith(fileEnding, StringComparison.OrdinalIgnoreCase))
                         {
@@ -375,13 +374,9 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
                 {
                     if (dictionary[deviceKey].ContainsKey(key))
                     {
-                        var value = dictionary[deviceKey][key];
-
-                        string replaceValue = helpText;
-
                         // No separator is inserted: an existing "A" plus a new "B" becomes "AB".
                         // This happens with duplicate codes and when several files are read.
-                        dictionary[deviceKey][key] = value + replaceValue;
+                        dictionary[deviceKey][key] += helpText;
                     }
                     else
                     {

@@ -133,7 +133,7 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
 
                 // The parameter-level list works only as a gate: it must have at least one true
                 // device flag. The stored entries use each td_info node's own device flags.
-                if (!GetDeviceList(productline, out deviceList, ref paramAttributeCollection))
+                if (!GetDeviceList(productline, out deviceList, paramAttributeCollection))
                 {
                     continue;
                 }
@@ -162,7 +162,7 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
 
                     List<string> devicesFromSelectiveCode;
 
-                    if (!GetDeviceList(productline, out devicesFromSelectiveCode, ref childAttributeCollection))
+                    if (!GetDeviceList(productline, out devicesFromSelectiveCode, childAttributeCollection))
                     {
                         continue;
                     }
@@ -202,10 +202,9 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
                             {
                                 if (dictionary[deviceKey].ContainsKey(key))
                                 {
-                                    var value = dictionary[deviceKey][key];
                                     // Several td_info nodes for the same code and device are
                                     // concatenated with no separator.
-                                    dictionary[deviceKey][key] = value + infoText;
+                                    dictionary[deviceKey][key] += infoText;
                                 }
                                 else
                                 {
@@ -290,7 +289,7 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
         /// <param name="deviceList">An array with the device types.</param>
         /// <param name="collection">The attributes collection from the tdinfo node.</param>
         /// <returns>The hasInfo flag.</returns>
-        private static bool GetDeviceList(string productline, out List<string> deviceList, ref XmlAttributeCollection collection)
+        private static bool GetDeviceList(string productline, out List<string> deviceList, XmlAttributeCollection collection)
         {
             deviceList = new List<string>();
             // With no strategy for the product line, every parameter is skipped.
@@ -366,13 +365,12 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
                     }
 
                     // Found a matching Manifest
-                    var moduleManifest = manifest;
                     var moduleRepository = SystemManager.GetService<IModuleRepository>();
 
                     foreach (var package in manifest.Modules)
                     {
                         // get file for the culture
-                        var file = moduleRepository.GetModuleFileSystemInfo(moduleManifest, package.Name) as FileInfo;
+                        var file = moduleRepository.GetModuleFileSystemInfo(manifest, package.Name) as FileInfo;
                         // The first match for the current language ends both loops. English and
                         // German files are only remembered as fallbacks, and later ones overwrite
                         // earlier ones.

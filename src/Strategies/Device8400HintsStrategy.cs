@@ -92,7 +92,7 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
             {
                 // Keys are mixed in case ("Topline" against lower-case keys) and the default
                 // comparer is case-sensitive, so lookups must use the keys exactly as written.
-                var tdInfoDictionary = new Dictionary<string, string>
+                return new Dictionary<string, string>
                 {
                     {
                         "baseline_d", "BaseLine_D"
@@ -119,8 +119,6 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
                         "Topline", "TopLine"
                     }
                 };
-
-                return tdInfoDictionary;
             }
         }
 

@@ -98,7 +98,7 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
                         // from subcode 3, 1 from subcode 4.
                         var causeNo = (errorCode >> 26) & 0x7;
                         var parameterManager = SystemManager.GetService<IParameterManager>();
-                        var moduleParameter = (IParameter) null;
+                        IParameter moduleParameter = null;
 
                         if (causeNo == 0)
                         {

@@ -51,7 +51,7 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
         {
             get
             {
-                var tdInfoDictionary = new Dictionary<string, string>
+                return new Dictionary<string, string>
                 {
                     {
                         "stateline", "StateLine"
@@ -66,8 +66,6 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
                         "vrmodul", "VRModul"
                     }
                 };
-
-                return tdInfoDictionary;
             }
         }
 

@@ -49,14 +49,12 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
             {
                 // Built fresh on each read from the helper; if the helper is still null, the
                 // initializer throws because a Dictionary key cannot be null.
-                var tdInfoDictionary = new Dictionary<string, string>
+                return new Dictionary<string, string>
                 {
                     {
                         this._dictionaryCodeHelper, this._dictionaryCodeHelper
                     }
                 };
-
-                return tdInfoDictionary;
             }
         }
 

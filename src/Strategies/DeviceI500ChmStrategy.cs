@@ -53,9 +53,8 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
 
             // Accepts either the "IOFW5" form or a plain "i500" prefix, both case-insensitive;
             // null or empty is rejected before the test.
-            var result = encodedType.StartsWith(EncodedTypePrefixFori500, StringComparison.OrdinalIgnoreCase)
-                         || encodedType.StartsWith("i500", StringComparison.OrdinalIgnoreCase);
-            return result;
+            return encodedType.StartsWith(EncodedTypePrefixFori500, StringComparison.OrdinalIgnoreCase)
+                   || encodedType.StartsWith("i500", StringComparison.OrdinalIgnoreCase);
         }
 
         /// <param name="device">The device.</param><param name="parameter">The parameter.</param><summary>
@@ -161,7 +160,7 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
                     // non-empty TID wins.
                     if (xmlError.Number == (int)errorCode && !string.IsNullOrEmpty(xmlError.TID))
                     {
-                        var result = 0;
+                        int result;
                         // A TID that is not an integer stops the search and returns null instead
                         // of trying later entries with the same number.
                         if (int.TryParse(xmlError.TID, out result))

@@ -74,7 +74,7 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
             {
                 // The two Modbus application IO entries have no matching model code above; they
                 // can only be reached through this dictionary.
-                var tdInfoDictionary = new Dictionary<string, string>
+                return new Dictionary<string, string>
                 {
                     {
                         "i500_compact_No_Bus", "i500 compact No Bus"
@@ -113,8 +113,6 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
                         "unknown_i500", "unknown i500"
                     }
                 };
-
-                return tdInfoDictionary;
             }
         }
 

@@ -48,7 +48,7 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
             {
                 // Keys start in lower case and the default comparer is case-sensitive, so
                 // "SingleAxis" is not a key.
-                var tdInfoDictionary = new Dictionary<string, string>
+                return new Dictionary<string, string>
                 {
                     {
                         "singleAxis", "SingleAxis"
@@ -57,8 +57,6 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
                         "doubleAxis", "DoubleAxis"
                     }
                 };
-
-                return tdInfoDictionary;
             }
         }
 

@@ -38,7 +38,7 @@ namespace Lanrovel.Implementations.HelpManager.Tools
 
                 // Only trailing line breaks are trimmed, e.g. "Text\r\n\r\n" becomes "Text"; null
                 // becomes an empty string.
-                return (rtfText == null) ? string.Empty : rtfText.TrimEnd(new char[] { '\n', '\r' }); ;
+                return (rtfText == null) ? string.Empty : rtfText.TrimEnd(new char[] { '\n', '\r' });
             }
             catch
             {
