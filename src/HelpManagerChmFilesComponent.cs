@@ -53,10 +53,10 @@ namespace Lanrovel.Implementations.HelpManager
             set;
         }
 
-        #region IClosedableHelpManagerChmFile2 Members
+        #region IHelpManagerChmFiles Members
 
         /// <summary>
-        /// This Method is used to Register a HelpApplicarionParameterProvider
+        /// This Method is used to Register a HelpApplicationParameterProvider
         /// </summary>
         /// <param name="helpApplicationParameterProvider">IHelpApplicationParameterProvider</param>
         public void Register(IHelpApplicationParameterProvider helpApplicationParameterProvider)
@@ -70,7 +70,7 @@ namespace Lanrovel.Implementations.HelpManager
         }
 
         /// <summary>
-        /// This Method is used to un-register a HelpApplicarionParameterProvider
+        /// This Method is used to un-register a HelpApplicationParameterProvider
         /// </summary>
         /// <param name="helpApplicationParameterProvider">IHelpApplicationParameterProvider</param>
         public void UnRegister(IHelpApplicationParameterProvider helpApplicationParameterProvider)
@@ -413,17 +413,17 @@ namespace Lanrovel.Implementations.HelpManager
                 return false;
             }
             string techApplicationId;
-            int hidType;
+            int topicId;
             string appSpecificHelpPage = null;
             // The provider's topic id is used when a provider answers; otherwise the topic comes
             // from the parameter's own TId, index or code.
-            if (GetHelpApplicationParameterProvider(parameter, out techApplicationId, out hidType))
+            if (GetHelpApplicationParameterProvider(parameter, out techApplicationId, out topicId))
             {
                 appSpecificHelpPage =  Lanrovel.Engineering.OEMManagement.OEMSettings.HelpAsPDF ? PdfFileReader.Instance.GetPDFFileByTechApplicationId(techApplicationId) : ChmFileReader.Instance.GetHelpFileByTechApplicationId(techApplicationId);
             }
             else 
             {
-                hidType = GetTopicIdFromParameter(parameter);
+                topicId = GetTopicIdFromParameter(parameter);
             }
             bool appSpecificInfoFound = !string.IsNullOrEmpty(appSpecificHelpPage);
             bool deviceSpecificHelpPageFound = false;
@@ -493,13 +493,13 @@ namespace Lanrovel.Implementations.HelpManager
                         // The topic id is sent to the module file only when no application page
                         // exists, because the application page opened later would otherwise be
                         // shown over it.
-                        Help.ShowHelp(this.HelpControl, moduleSpecificHelpTarget, HelpNavigator.TopicId, hidType.ToString(CultureInfo.InvariantCulture));
+                        Help.ShowHelp(this.HelpControl, moduleSpecificHelpTarget, HelpNavigator.TopicId, topicId.ToString(CultureInfo.InvariantCulture));
                         return true;
                     }
                 }
                 if (deviceSpecificHelpPageFound && !appSpecificInfoFound)
                 {
-                    Help.ShowHelp(this.HelpControl, deviceSpecificHelpPage, HelpNavigator.TopicId, hidType.ToString(CultureInfo.InvariantCulture));
+                    Help.ShowHelp(this.HelpControl, deviceSpecificHelpPage, HelpNavigator.TopicId, topicId.ToString(CultureInfo.InvariantCulture));
                     return true;
                 }
                 // The application page is opened last so it ends in front of the device and module
@@ -507,7 +507,7 @@ namespace Lanrovel.Implementations.HelpManager
                 if (appSpecificInfoFound)
                 {
                     Help.ShowHelp(this.HelpControl, appSpecificHelpPage, HelpNavigator.Topic);
-                    Help.ShowHelp(this.HelpControl, appSpecificHelpPage, HelpNavigator.TopicId, hidType.ToString(CultureInfo.InvariantCulture));
+                    Help.ShowHelp(this.HelpControl, appSpecificHelpPage, HelpNavigator.TopicId, topicId.ToString(CultureInfo.InvariantCulture));
                     return true;
                 }
                 return false;
@@ -726,7 +726,7 @@ namespace Lanrovel.Implementations.HelpManager
             // code; an empty module type means the error belongs to the device itself.
             string deviceModuleType = HelpManagerStrategyProvider.DeviceChmStrategy(deviceType).GetEncodedTypeForDeviceModule(device, errorCode);
             // A null topic id means only the files are opened, with no jump to a specific page.
-            int? hidType = HelpManagerStrategyProvider.DeviceChmStrategy(deviceType).GetTopicIdFromErrorCode(device, errorCode);
+            int? topicId = HelpManagerStrategyProvider.DeviceChmStrategy(deviceType).GetTopicIdFromErrorCode(device, errorCode);
             
             if (Lanrovel.Engineering.OEMManagement.OEMSettings.HelpAsPDF)
             {
@@ -752,9 +752,9 @@ namespace Lanrovel.Implementations.HelpManager
                     return false;
                 }
                 Help.ShowHelp(this.HelpControl, helpFileName, HelpNavigator.Topic);
-                if (hidType != null)
+                if (topicId != null)
                 {
-                    Help.ShowHelp(this.HelpControl, helpFileName, HelpNavigator.TopicId, hidType.Value.ToString(CultureInfo.InvariantCulture));
+                    Help.ShowHelp(this.HelpControl, helpFileName, HelpNavigator.TopicId, topicId.Value.ToString(CultureInfo.InvariantCulture));
                 }
                 if(!string.IsNullOrEmpty(deviceModuleType))
                 {
@@ -764,9 +764,9 @@ namespace Lanrovel.Implementations.HelpManager
                     if (!string.IsNullOrEmpty(helpFileName))
                     {
                         Help.ShowHelp(this.HelpControl, helpFileName, HelpNavigator.Topic);
-                        if (hidType != null)
+                        if (topicId != null)
                         {
-                            Help.ShowHelp(this.HelpControl, helpFileName, HelpNavigator.TopicId, hidType.Value.ToString(CultureInfo.InvariantCulture));
+                            Help.ShowHelp(this.HelpControl, helpFileName, HelpNavigator.TopicId, topicId.Value.ToString(CultureInfo.InvariantCulture));
                         }
                     }
                 }

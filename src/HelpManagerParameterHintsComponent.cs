@@ -96,17 +96,17 @@ namespace Lanrovel.Implementations.HelpManager
         /// </summary>
         public string GetRtfText(IParameter parameter)
         {
-            ICodeParameter p = parameter as ICodeParameter;
-            IIndexParameter p1 = parameter as IIndexParameter;
+            ICodeParameter codeParameter = parameter as ICodeParameter;
+            IIndexParameter indexParameter = parameter as IIndexParameter;
 
-            if(p != null)
+            if(codeParameter != null)
             {
-                return CodeParameterTooltipDictionary.Instance.GetHelpString(p);
+                return CodeParameterTooltipDictionary.Instance.GetHelpString(codeParameter);
             }
             else
-                if (p1 != null)
+                if (indexParameter != null)
                 {
-                    return IndexParameterTooltipDictionary.Instance.GetHelpString(p1);
+                    return IndexParameterTooltipDictionary.Instance.GetHelpString(indexParameter);
                 }
 
            

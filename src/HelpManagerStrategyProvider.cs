@@ -145,7 +145,7 @@ namespace Lanrovel.Implementations.HelpManager
                 return strategy;
             }
 
-            // 3rd: get instance of class Device8400ChmStrategny for 8400 devices.
+            // 3rd: get instance of class Device8400ChmStrategy for 8400 devices.
             strategy = new Device8400ChmStrategy();
             if (strategy.IsProductLineForStrategy(encodedType))
             {

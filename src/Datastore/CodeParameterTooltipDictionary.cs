@@ -42,7 +42,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
         /// <summary>
         /// dictionary for adding helptextstring with parameter key string key (`xxxxyyy) and dictionary key string (productlinexxx) to be able to find strings for differenct devices.
         /// </summary>
-        private readonly Dictionary<string, Dictionary<string, string>> _toolTippDictionary =
+        private readonly Dictionary<string, Dictionary<string, string>> _toolTipDictionary =
             new Dictionary<string, Dictionary<string, string>>();
         /// <summary>
         /// private, because singleton pattern
@@ -258,7 +258,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
 
              // load data if dictionary is empty
             var productLine = strategy.GetProductLine(encodedType);
-            if (_toolTippDictionary.Count == 0 && _loadedProductLines.Count == 0 && !LoadProductLineToDictionary(productLine))
+            if (_toolTipDictionary.Count == 0 && _loadedProductLines.Count == 0 && !LoadProductLineToDictionary(productLine))
             {
                 return string.Empty;                
             }
@@ -270,9 +270,9 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
                 return string.Empty;
             }
 
-            if (_toolTippDictionary != null && _toolTippDictionary.ContainsKey(dictionaryKeyString))
+            if (_toolTipDictionary != null && _toolTipDictionary.ContainsKey(dictionaryKeyString))
             {
-                var helptextDictionary = _toolTippDictionary[dictionaryKeyString];
+                var helptextDictionary = _toolTipDictionary[dictionaryKeyString];
 
                 if (helptextDictionary != null)
                 {
@@ -285,9 +285,9 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
 
                     // When the exact subcode has no entry, the entry for subcode 0 of the same
                     // code is used.
-                    var k = CreateParameterKeyString(code, 0);
+                    var parameterKeyStringWithoutSubCode = CreateParameterKeyString(code, 0);
 
-                    if (helptextDictionary.TryGetValue(k, out helpText))
+                    if (helptextDictionary.TryGetValue(parameterKeyStringWithoutSubCode, out helpText))
                     {
                         return helpText;
                     }
@@ -324,7 +324,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
             var dictionaryKeyString = CreateDictionaryKeyString(productLine, typeForHint);
 
             // load data if dictionary is empty
-            if (_toolTippDictionary.Count == 0 && _loadedProductLines.Count == 0)
+            if (_toolTipDictionary.Count == 0 && _loadedProductLines.Count == 0)
             {
                 if (!LoadProductLineToDictionary(productLine))
                 {
@@ -341,9 +341,9 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
                 }
             }
 
-            if (_toolTippDictionary != null && _toolTippDictionary.ContainsKey(dictionaryKeyString))
+            if (_toolTipDictionary != null && _toolTipDictionary.ContainsKey(dictionaryKeyString))
             {
-                var helptextDictionary = _toolTippDictionary[dictionaryKeyString];
+                var helptextDictionary = _toolTipDictionary[dictionaryKeyString];
 
                 if (helptextDictionary != null)
                 {
@@ -421,7 +421,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
         /// <returns>true if file successfully loaded</returns>
         private bool LoadDataFromHintFile(string productline)
         {
-            return ParameterHintFileReader.Instance.ReadDataToCodeParameterDictionary(productline, _toolTippDictionary);
+            return ParameterHintFileReader.Instance.ReadDataToCodeParameterDictionary(productline, _toolTipDictionary);
         }
 
         /// <summary>
@@ -444,7 +444,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
             // each read uses the file for the requested product line.
             instance.TDInfoFile = tdInfoFile;
 
-            return instance.ReadDataToCodeParameterDictionary(productline, _toolTippDictionary);
+            return instance.ReadDataToCodeParameterDictionary(productline, _toolTipDictionary);
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
         /// <summary>
         /// dictionary for adding helptextstring with parameter key string key (`xxxxyyy) and dictionary key string (productlinexxx) to be able to find strings for differenct devices.
         /// </summary>
-        private readonly Dictionary<string, Dictionary<string, string>> _toolTippDictionary =
+        private readonly Dictionary<string, Dictionary<string, string>> _toolTipDictionary =
             new Dictionary<string, Dictionary<string, string>>();
       
         IndexParameterTooltipDictionary()
@@ -265,7 +265,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
 
             //load data if dictionary is empty
             var productLine = strategy.GetProductLine(encodedType);
-            if (_toolTippDictionary.Count == 0 && _loadedProductLines.Count == 0 && !LoadProductLineToDictionary(productLine))
+            if (_toolTipDictionary.Count == 0 && _loadedProductLines.Count == 0 && !LoadProductLineToDictionary(productLine))
             {
                 return string.Empty;   
             }
@@ -277,9 +277,9 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
                     return string.Empty;              
             }
 
-            if (_toolTippDictionary != null && _toolTippDictionary.ContainsKey(dictionaryKeyString))
+            if (_toolTipDictionary != null && _toolTipDictionary.ContainsKey(dictionaryKeyString))
             {
-                var helptextDictionary = _toolTippDictionary[dictionaryKeyString];
+                var helptextDictionary = _toolTipDictionary[dictionaryKeyString];
 
                 if (helptextDictionary != null)
                 {
@@ -291,9 +291,9 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
                     }
                     // When the exact subindex has no entry, the entry for subindex 0 of the same
                     // index is used.
-                    var k = CreateParameterKeyString(index, 0);
+                    var parameterKeyStringWithoutSubIndex = CreateParameterKeyString(index, 0);
 
-                    if (helptextDictionary.TryGetValue(k, out helpText))
+                    if (helptextDictionary.TryGetValue(parameterKeyStringWithoutSubIndex, out helpText))
                     {
                         return helpText;
                     }
@@ -328,7 +328,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
             var dictionaryKeyString = CreateDictionaryKeyString(productLine, typeForHint);
 
             // load data if dictionary is empty
-            if (_toolTippDictionary.Count == 0 && _loadedProductLines.Count == 0)
+            if (_toolTipDictionary.Count == 0 && _loadedProductLines.Count == 0)
             {
                 if (!LoadProductLineToDictionary(productLine))
                 {
@@ -344,9 +344,9 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
                 }
             }
 
-            if (_toolTippDictionary != null && _toolTippDictionary.ContainsKey(dictionaryKeyString))
+            if (_toolTipDictionary != null && _toolTipDictionary.ContainsKey(dictionaryKeyString))
             {
-                var helptextDictionary = _toolTippDictionary[dictionaryKeyString];
+                var helptextDictionary = _toolTipDictionary[dictionaryKeyString];
 
                 if (helptextDictionary != null)
                 {
@@ -358,8 +358,8 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
                     {
                         // For a TId, only subindex 0 is tried. For example, TId "42" looks up
                         // "042000".
-                        var hintString = CreateParameterKeyString(tId, 0);
-                        if (helptextDictionary.TryGetValue(hintString, out helpText))
+                        var hintKeyForTId = CreateParameterKeyString(tId, 0);
+                        if (helptextDictionary.TryGetValue(hintKeyForTId, out helpText))
                         {
                             return helpText;
                         }
@@ -438,7 +438,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
         /// <returns>true if file successfully loaded</returns>
         private bool LoadDataFromHintFile(string productline)
         {
-            return ParameterHintFileReader.Instance.ReadDataToCodeParameterDictionary(productline, _toolTippDictionary);            
+            return ParameterHintFileReader.Instance.ReadDataToCodeParameterDictionary(productline, _toolTipDictionary);            
         }
 
         /// <summary>
@@ -460,7 +460,7 @@ namespace Lanrovel.Implementations.HelpManager.Datastore
             // each read uses the requested product line's file.
             instance.TDInfoFile = tdInfoFile;
 
-            return instance.ReadDataToCodeParameterDictionary(productline, _toolTippDictionary);
+            return instance.ReadDataToCodeParameterDictionary(productline, _toolTipDictionary);
 
         }
         

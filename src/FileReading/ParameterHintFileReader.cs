@@ -206,8 +206,8 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
 
             try
             {
-                var packageManager = SystemManager.GetService<IModuleRepositoryAccess>();
-                var packageManifests = packageManager.GetInstalledPackages(HelpContentTypePackages);
+                var moduleRepositoryAccess = SystemManager.GetService<IModuleRepositoryAccess>();
+                var packageManifests = moduleRepositoryAccess.GetInstalledPackages(HelpContentTypePackages);
 
                 foreach (var manifest in packageManifests)
                 {
@@ -220,12 +220,12 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
 
                     // found a matching manifest
 
-                    var packageService = SystemManager.GetService<IModuleRepository>();
+                    var moduleRepository = SystemManager.GetService<IModuleRepository>();
 
-                    foreach (var package in manifest.Modules)
+                    foreach (var module in manifest.Modules)
                     {
                         // get file for the culture
-                        var file = packageService.GetModuleFileSystemInfo(manifest, package.Name) as FileInfo;
+                        var file = moduleRepository.GetModuleFileSystemInfo(manifest, module.Name) as FileInfo;
                         // A module that is not a FileInfo gives null here and is skipped.
                         if (file != null && file.Name.EndsWith(fileEnding, StringComparison.OrdinalIgnoreCase))
                         {

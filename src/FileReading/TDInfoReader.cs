@@ -182,10 +182,10 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
                     else
                     {
                         // nothing to do with OpenSearch entries
-                        int integer;
+                        int numericSubcode;
                         // A numeric subcode is skipped. Any other text, e.g. "x", also lands under
                         // subcode 0.
-                        if (int.TryParse(childAttributeCollection["subcode"].Value, out integer))
+                        if (int.TryParse(childAttributeCollection["subcode"].Value, out numericSubcode))
                         {
                             continue;
                         }
@@ -293,14 +293,14 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
         {
             deviceList = new List<string>();
             // With no strategy for the product line, every parameter is skipped.
-            var deviceHints = HelpManagerStrategyProvider.DeviceHintsStrategy(productline);
+            var strategy = HelpManagerStrategyProvider.DeviceHintsStrategy(productline);
 
-            if (deviceHints == null)
+            if (strategy == null)
             {
                 return false;
             }
 
-            var dict = deviceHints.TDInfoDeviceTypeDictionary;
+            var dict = strategy.TDInfoDeviceTypeDictionary;
 
             // read/fill-in the deviceList field regarding the attributes values
             bool hasInfo;
@@ -350,8 +350,8 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
 
             try
             {
-                var packageService = SystemManager.GetService<IModuleRepositoryAccess>();
-                var packageManifests = packageService.GetInstalledPackages(HelpContentTypePackages);
+                var moduleRepositoryAccess = SystemManager.GetService<IModuleRepositoryAccess>();
+                var packageManifests = moduleRepositoryAccess.GetInstalledPackages(HelpContentTypePackages);
 
                 foreach (var manifest in packageManifests)
                 {
@@ -367,10 +367,10 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
                     // Found a matching Manifest
                     var moduleRepository = SystemManager.GetService<IModuleRepository>();
 
-                    foreach (var package in manifest.Modules)
+                    foreach (var module in manifest.Modules)
                     {
                         // get file for the culture
-                        var file = moduleRepository.GetModuleFileSystemInfo(manifest, package.Name) as FileInfo;
+                        var file = moduleRepository.GetModuleFileSystemInfo(manifest, module.Name) as FileInfo;
                         // The first match for the current language ends both loops. English and
                         // German files are only remembered as fallbacks, and later ones overwrite
                         // earlier ones.

@@ -76,9 +76,9 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
                 return string.Empty;
             }
 
-            var deviceManager = SystemManager.GetService<Lanrovel.Services.Device.IDescriptionManager>();
+            var descriptionManager = SystemManager.GetService<Lanrovel.Services.Device.IDescriptionManager>();
             // This lookup bypasses the per-parameter cache and does not change it.
-            return deviceManager.GetDescription(device).Identity.EncodedType;
+            return descriptionManager.GetDescription(device).Identity.EncodedType;
         }
 
         /// <summary>
@@ -124,18 +124,18 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
 
         private void FindEncodedTypes(IDevice device, IParameter parameter)
         {
-            var deviceManager = SystemManager.GetService<Lanrovel.Services.Device.IDescriptionManager>();
-            var paramManager = SystemManager.GetService<Lanrovel.Services.Parameter.IParameterManager>();
+            var descriptionManager = SystemManager.GetService<Lanrovel.Services.Device.IDescriptionManager>();
+            var parameterManager = SystemManager.GetService<Lanrovel.Services.Parameter.IParameterManager>();
 
-            IDeviceModule module = paramManager.GetDeviceModule(parameter);
+            IDeviceModule module = parameterManager.GetDeviceModule(parameter);
             // The device type is set on every lookup. The module type is empty whenever the
             // parameter has no module, so the three cached fields always describe the same
             // parameter.
-            this.deviceEncodedType = deviceManager.GetDescription(device).Identity.EncodedType;
+            this.deviceEncodedType = descriptionManager.GetDescription(device).Identity.EncodedType;
             if (module != null)
             {
                 this.isModule = true;
-                this.deviceModuleEncodedType = deviceManager.GetDescription(module).Identity.EncodedType;
+                this.deviceModuleEncodedType = descriptionManager.GetDescription(module).Identity.EncodedType;
             }
             else
             {

@@ -18,13 +18,13 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
         /// Holds the last encoded type passed to GetProductLine or GetTDInfoDeviceType, and becomes
         /// the sole key and value of TDInfoDeviceTypeDictionary.
         /// </summary>
-        private string _dictionaryCodeHelper;
+        private string _lastEncodedType;
         
         public string GetProductLine(string encodedType)
         {
             if (!string.IsNullOrEmpty(encodedType))
             {
-                this._dictionaryCodeHelper = encodedType;
+                this._lastEncodedType = encodedType;
                 // Any non-empty type is accepted as the fallback product line; empty or null gives
                 // string.Empty.
                 return "unknown";
@@ -36,10 +36,11 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
         {
             if (string.IsNullOrEmpty(encodedType) || encodedType.Length < 3)
             {
-                // Short or empty types are not remembered and leave the helper as it was.
+                // Short or empty types are not remembered and leave the last encoded type as it
+                // was.
                 return string.Empty;
             }
-            this._dictionaryCodeHelper = encodedType;
+            this._lastEncodedType = encodedType;
             return encodedType;
         }
 
@@ -47,12 +48,12 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
         {
             get
             {
-                // Built fresh on each read from the helper; if the helper is still null, the
+                // Built fresh on each read from the last encoded type; if it is still null, the
                 // initializer throws because a Dictionary key cannot be null.
                 return new Dictionary<string, string>
                 {
                     {
-                        this._dictionaryCodeHelper, this._dictionaryCodeHelper
+                        this._lastEncodedType, this._lastEncodedType
                     }
                 };
             }

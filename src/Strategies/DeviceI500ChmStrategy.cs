@@ -142,9 +142,9 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
         {
             // Topic ids come from the device's LXD error list rather than from the bits of the
             // error code.
-            var ldxDescriptionManager = SystemManager.GetService<ILxdDescriptionManager>();
+            var lxdDescriptionManager = SystemManager.GetService<ILxdDescriptionManager>();
             
-            var xmlDevice = ldxDescriptionManager.GetLxd(device);
+            var xmlDevice = lxdDescriptionManager.GetLxd(device);
             if (xmlDevice == null || xmlDevice.ErrorList == null)
             {
                 return null;
