@@ -141,7 +141,7 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
                 foreach (XmlNode child in parameter.ChildNodes)
 #pragma warning restore CA1062 // Validate arguments of public methods
                 {
-                    // this route applies to tdinfp version 2.x
+                    // this route applies to tdinfo version 2.x
                     if (string.Compare(child.Name, "td_info", StringComparison.OrdinalIgnoreCase) != 0)
                     {
                         continue;
@@ -176,7 +176,7 @@ namespace Lanrovel.Implementations.HelpManager.FileReading
                     // A missing subcode or "all" (any case) is stored under subcode 0.
                     if (childAttributeCollection["subcode"] == null || string.Compare(childAttributeCollection["subcode"].Value, "all", StringComparison.OrdinalIgnoreCase) == 0)
                     {
-                        // This is consistent with OpenSeach / OCA Tooltip interface.
+                        // This is consistent with OpenSearch / OCA Tooltip interface.
                         key = CodeParameterTooltipDictionary.CreateParameterKeyString(code, 0);
                     }
                     else

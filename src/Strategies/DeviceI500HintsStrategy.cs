@@ -72,8 +72,8 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
         {
             get
             {
-                // The two Modbus application IO entries have no matching model code above; they
-                // can only be reached through this dictionary.
+                // The Modbus application IO entry has no matching model code above; it can only
+                // be reached through this dictionary.
                 return new Dictionary<string, string>
                 {
                     {
