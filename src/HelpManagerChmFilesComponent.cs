@@ -153,8 +153,7 @@ namespace Lanrovel.Implementations.HelpManager
                 // Without PDF help, nothing can be shown unless the main compiled help file for
                 // the software product is present, so its absence answers false for every
                 // precision before the parameter is even looked at.
-                var result = ChmFileReader.Instance.GetHelpFileNameBySoftwareProduct(HelpFolder.MainHelp);
-                if (string.IsNullOrEmpty(result))
+                if (IsMainHelpMissing())
                 {
                     return false;
                 }
@@ -281,8 +280,7 @@ namespace Lanrovel.Implementations.HelpManager
             }
             else
             {
-                var result = ChmFileReader.Instance.GetHelpFileNameBySoftwareProduct(HelpFolder.MainHelp);
-                if (string.IsNullOrEmpty(result))
+                if (IsMainHelpMissing())
                 {
                     return false;
                 }
@@ -348,8 +346,7 @@ namespace Lanrovel.Implementations.HelpManager
             }
             else
             {
-                var result = ChmFileReader.Instance.GetHelpFileNameBySoftwareProduct(HelpFolder.MainHelp);
-                if (string.IsNullOrEmpty(result))
+                if (IsMainHelpMissing())
                 {
                     return false;
                 }
