@@ -74,7 +74,7 @@ commands:
                 throw new ArgumentException("Too few arguments.");
             }
 
-            var settings = new Dictionary<string, string> { { "ApplicationDirectory", args[0] } };
+            var settings = new Dictionary<string, string> { { "ApplicationDirectory", Path.GetFullPath(args[0]) } };
             var model = new DeviceModel();
             var device = new Device(args[1]);
             DeviceModule module = null;

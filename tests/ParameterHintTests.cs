@@ -111,10 +111,10 @@ namespace HelpManager.Tests
         }
 
         [Theory]
-        [InlineData("8400", "E84AVBBD", "BaseLine_D")]
-        [InlineData("8400", "E84AVBSC", "StateLine")]
-        [InlineData("8400", "E84AVBHX", "HighLine_C")]
-        [InlineData("8400", "E84AVBTX", "TopLine")]
+        [InlineData("8400", "E84AVBDE", "BaseLine_D")]
+        [InlineData("8400", "E84AVSCE", "StateLine")]
+        [InlineData("8400", "E84AVHCE", "HighLine_C")]
+        [InlineData("8400", "E84AVTCE", "TopLine")]
         [InlineData("8400", "E84DGDVB", "Motec")]
         [InlineData("8400", "E84XVBBD", "")]
         [InlineData("9400", "E94AMHE0074", "HighLine")]

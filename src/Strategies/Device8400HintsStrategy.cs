@@ -28,15 +28,15 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
 
         public string GetTDInfoDeviceType(string encodedType)
         {
-            // Needs at least 8 characters because the checks below read positions 3 and 6 to 7.
+            // Needs at least 8 characters because the checks below read positions 3, 5 to 6 and 6.
             if (string.IsNullOrEmpty(encodedType) || encodedType.Length < 8) return string.Empty;
             // The character at index 3 picks the family: "A" or "D". Example: "E84AVBDE" gives
-            // "A", then "BD" at 6 to 7 gives BaseLine_D.
+            // "A", then "BD" at 5 to 6 gives BaseLine_D.
             var partName = encodedType.ToUpperInvariant().Substring(3, 1);
             switch (partName)
             {
                 case "A":
-                    partName = encodedType.ToUpperInvariant().Substring(6, 2);
+                    partName = encodedType.ToUpperInvariant().Substring(5, 2);
                     switch (partName)
                     {
                         case "BC":
@@ -51,9 +51,9 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
                         case "TP":
                             return "TopLine";
                         default:
-                            // If the pair at 6 to 7 is not listed, the single character at 6
+                            // If the pair at 5 to 6 is not listed, the single character at 5
                             // decides, so "H?" gives HighLine_C and any other "T?" gives TopLine.
-                            partName = encodedType.ToUpperInvariant().Substring(6, 1);
+                            partName = encodedType.ToUpperInvariant().Substring(5, 1);
                             switch (partName)
                             {
                                 case "H":
