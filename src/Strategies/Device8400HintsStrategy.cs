@@ -28,7 +28,7 @@ namespace Lanrovel.Implementations.HelpManager.Strategies
 
         public string GetTDInfoDeviceType(string encodedType)
         {
-            // Needs at least 8 characters because the checks below read positions 3, 5 to 6 and 6.
+            // The checks below read positions 3, 5 to 6 and 6; types shorter than 8 characters give string.Empty.
             if (string.IsNullOrEmpty(encodedType) || encodedType.Length < 8) return string.Empty;
             // The character at index 3 picks the family: "A" or "D". Example: "E84AVBDE" gives
             // "A", then "BD" at 5 to 6 gives BaseLine_D.
